@@ -149,10 +149,10 @@ namespace SCOM.NetworkMonitoring.MPGenerator
         private const string TargetHostProp = "$Target/Host/Property";
         private const string TargetProp = "$Target/Property";
         /// <summary>
-        /// Unused "{0}" is the OID to look up. The single quotes mean OIDs must not contain a
-        /// quote.
+        /// "{0}" is the OID to look up; BuildExp reads each OID operand through it. The single
+        /// quotes mean OIDs must not contain a quote.
         /// </summary>
-        private const string OidValue = "SnmpVarBinds/SnmpVarBind[OID='{0}']/Value";
+        internal const string OidValue = "SnmpVarBinds/SnmpVarBind[OID='{0}']/Value";
         private const string MonitorsPath = "Monitoring/Monitors";
         private const string AlertIdSuffix = "_AlertMessage";
         private const string AlertNameSuffix = " Alert";
