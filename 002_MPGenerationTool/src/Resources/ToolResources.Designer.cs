@@ -78,7 +78,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Component: {0} already exists in the list..
+        ///   Looks up a localized string similar to Component already exists in the list..
         /// </summary>
         internal static string ComponentDuplicateMessage {
             get {
@@ -123,7 +123,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Device: {0} already exists in the list.
+        ///   Looks up a localized string similar to Device already exists in the list.
         /// </summary>
         internal static string DeviceDuplicateMessage {
             get {
@@ -222,7 +222,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Trap Event rule: {0}: {1} has invalid event number: {2}.
+        ///   Looks up a localized string similar to Trap Event rule has invalid event number.
         /// </summary>
         internal static string InvalidEventNumberText1 {
             get {
@@ -231,7 +231,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Trap Alert rule: {0}: {1} has invalid event number: {2}.
+        ///   Looks up a localized string similar to Trap Alert rule has invalid event number.
         /// </summary>
         internal static string InvalidEventNumberText2 {
             get {
@@ -240,7 +240,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Trap Event Rule: {0}: {1} not defined in OIDs..
+        ///   Looks up a localized string similar to Trap Event Rule: OID not defined in OIDs..
         /// </summary>
         internal static string InvalidOIDText1 {
             get {
@@ -249,7 +249,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Trap alert rule: {0}: {1} not defined in OIDs..
+        ///   Looks up a localized string similar to Trap alert rule: OID not defined in OIDs..
         /// </summary>
         internal static string InvalidOIDText2 {
             get {
@@ -258,7 +258,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} {1} not defined in OIDs..
+        ///   Looks up a localized string similar to OID not defined in OIDs..
         /// </summary>
         internal static string InvalidOIDText4 {
             get {
@@ -267,7 +267,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Error while parsing MIB file. .
+        ///   Looks up a localized string similar to Error while parsing MIB file {0}. {1}.
         /// </summary>
         internal static string MIBParseError {
             get {
@@ -412,7 +412,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot create new object of type: {0}. A rule: {1} of another type already exists in combines or device rules.
+        ///   Looks up a localized string similar to Cannot create new object. A rule of another type already exists in combines or device rules.
         /// </summary>
         internal static string RuleDuplicateCreateMessage {
             get {
@@ -421,7 +421,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot update type for rule: {0} to type: {1}. A rule: {0} of another type already exists in combined or device rules.
+        ///   Looks up a localized string similar to Cannot update rule. A rule of another type already exists in combined or device rules.
         /// </summary>
         internal static string RuleDuplicateUpdateMessage {
             get {
@@ -547,7 +547,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot create new object of type: {0}. A monitor: {1} of another type already exists in combines or device monitors.
+        ///   Looks up a localized string similar to Cannot create new object. A monitor of another type already exists in combines or device monitors.
         /// </summary>
         internal static string UnitMonitorDuplicateCreateMessage {
             get {
@@ -556,7 +556,7 @@ namespace MPGenerationTool.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot update type for monitor: {0} to type: {1}. A monitor: {0} of another type already exists in combined or device monitors.
+        ///   Looks up a localized string similar to Cannot update monitor. A monitor of another type already exists in combined or device monitors.
         /// </summary>
         internal static string UnitMonitorDuplicateUpdateMessage {
             get {
