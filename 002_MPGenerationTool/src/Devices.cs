@@ -8,7 +8,7 @@ namespace MPGenerationTool
     /// Data Model for the aggregation of Device within a manifest
     /// for the Management Pack.
     /// </summary>
-    [XmlRoot("Devices")]
+    [XmlRoot("Root")]
     public class Devices
     {
         /// <summary>
@@ -20,8 +20,7 @@ namespace MPGenerationTool
         /// <summary>
         /// List of devices supported in the SNMP Management Pack.
         /// </summary>
-        [XmlArray("DeviceArray")]
-        [XmlArrayItem("Device")]
+        [XmlElement("Device")]
         public List<Device> DeviceList { get; set; }
 
         /// <summary>
