@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Lextm.SharpSnmpLib.Mib;
 
 namespace MPGenerationTool
 {
@@ -12,6 +13,10 @@ namespace MPGenerationTool
         {
             // Builds the XAML content, so modulesStack is null until this call returns.
             InitializeComponent();
+            foreach (string module in DefaultObjectRegistry.Instance.Tree.LoadedModules)
+            {
+                modulesStack.Children.Add(new TextBlock { Text = module });
+            }
         }
 
         private void Close_Click(object sender, RoutedEventArgs e)
