@@ -193,13 +193,13 @@ namespace SCOM.NetworkMonitoring.MPGenerator
     }
 
     /// <summary>
-    /// The order here is not by increasing severity: Information sits between Warning and Critical,
-    /// so comparing members numerically does not rank them.
+    /// Members rise in severity, and their numbers are the alert severities of the management pack:
+    /// Information 0, Warning 1, Critical 2.
     /// </summary>
     public enum SeverityEnum
     {
-        Warning,
         Information,
+        Warning,
         Critical
     }
 

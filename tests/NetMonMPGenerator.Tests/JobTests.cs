@@ -120,6 +120,8 @@ namespace NetMonMPGenerator.Tests
                 + "<TrapEventRule Name=\"LinkDown\" EventNumber=\"1001\"><TrapOids><TrapOid>1.3.6.1.6.3.1.1.5.3</TrapOid><TrapOid> </TrapOid><TrapOid>1.3.6.1.6.3.1.1.5.4</TrapOid></TrapOids></TrapEventRule>"
                 + "<TrapAlertRule Name=\"ColdStart\" EventNumber=\"1002\" Priority=\"Medium\" Severity=\"Critical\"><TrapOids><TrapOid>1.3.6.1.6.3.1.1.5.1</TrapOid></TrapOids>"
                 + "<Alert Name=\"Restarted\" Description=\"Restarted: {0} {1}\"><DescParam>$Data/A$</DescParam><DescParam>$Data/B$</DescParam></Alert></TrapAlertRule>"
+                + "<TrapAlertRule Name=\"Warm\" EventNumber=\"1003\" Priority=\"Low\" Severity=\"Warning\"><TrapOids><TrapOid>1.3.6.1.6.3.1.1.5.2</TrapOid></TrapOids><Alert Name=\"W\" Description=\"W\"/></TrapAlertRule>"
+                + "<TrapAlertRule Name=\"Auth\" EventNumber=\"1004\" Priority=\"High\" Severity=\"Information\"><TrapOids><TrapOid>1.3.6.1.6.3.1.1.5.5</TrapOid></TrapOids><Alert Name=\"I\" Description=\"I\"/></TrapAlertRule>"
                 + "</Rules></Monitoring>"));
             var rules = pack.SelectNodes("Monitoring/Rules/Rule").Cast<XmlElement>().ToArray();
 
@@ -130,7 +132,7 @@ namespace NetMonMPGenerator.Tests
             Assert.Equal("Alert", Text(rules[1], "Category"));
             Assert.Equal("1002", Text(rules[1], "DataSources/DataSource/EventNumber"));
             Assert.Equal("1", Text(rules[1], "WriteActions/WriteAction/Priority"));
-            Assert.Equal("2", Text(rules[1], "WriteActions/WriteAction/Severity"));
+            Assert.Equal(new[] { "2", "1", "0" }, rules.Skip(1).Select(r => Text(r, "WriteActions/WriteAction/Severity")));
             var alertId = rules[1].GetAttribute("ID") + "_AlertMessage";
             Assert.Equal("$MPElement[Name='" + alertId + "']$", Text(rules[1], "WriteActions/WriteAction/AlertMessageId"));
             Assert.Equal(new[] { "$Data/A$", "$Data/B$" }, Texts(rules[1], "WriteActions/WriteAction/AlertParameters/*"));

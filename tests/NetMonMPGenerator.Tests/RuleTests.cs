@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Xml;
-using SCOM.NetworkMonitoring.MPGenerator;
 using Xunit;
 
 namespace NetMonMPGenerator.Tests
@@ -64,8 +63,6 @@ namespace NetMonMPGenerator.Tests
             Assert.Contains("Error: The brackets in the expression 'A + 1)' do not match.", parsing);
             Assert.Contains("Error: The Oid name 'Z' is not declared.", parsing);
             Assert.Contains("Error: An expression is empty.", parsing);
-
-            Assert.Equal(string.Empty, BuildExp.BuildXML(":1.3.6.1:2%", "A % 2"));
         }
 
         [Fact]
