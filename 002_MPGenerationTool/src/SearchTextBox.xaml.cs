@@ -47,7 +47,7 @@ namespace MPGenerationTool
         /// Bubbling routed event raised by the Search button so containers can handle it without
         /// referencing this control.
         /// </summary>
-        public static RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent("Click", RoutingStrategy.Bubble, typeof(RoutedEvent), typeof(SearchTextBox));
+        public static RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent("Click", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SearchTextBox));
 
         public event RoutedEventHandler Click
         {
@@ -58,7 +58,7 @@ namespace MPGenerationTool
         /// <summary>
         /// Bubbling routed event raised after the clear button resets the text to the placeholder.
         /// </summary>
-        public static RoutedEvent ClearEvent = EventManager.RegisterRoutedEvent("Clear", RoutingStrategy.Bubble, typeof(RoutedEvent), typeof(SearchTextBox));
+        public static RoutedEvent ClearEvent = EventManager.RegisterRoutedEvent("Clear", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SearchTextBox));
 
         public event RoutedEventHandler Clear
         {
