@@ -232,7 +232,7 @@ namespace MPGenerationTool
         /// </summary>
         private bool ValidateFields() 
         {
-            // Pushes each box value to its binding so the data-error checks run on the current
+            // Pushes each box value to its binding so the validation rules run on the current
             // text even if the box never lost focus.
             NameBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             OidBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();

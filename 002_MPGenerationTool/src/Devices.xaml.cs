@@ -71,7 +71,7 @@ namespace MPGenerationTool
         private bool ValidateProperties()
         {
             // The bindings use UpdateSourceTrigger=Explicit. Pushing each value here is what runs
-            // the data-error validation, so Validation.GetHasError reflects the current text.
+            // the validation rules, so Validation.GetHasError reflects the current text.
             IdBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             NameBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             VersionBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();

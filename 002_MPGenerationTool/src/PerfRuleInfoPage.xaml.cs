@@ -95,7 +95,7 @@ namespace MPGenerationTool
         /// <returns>True if all fields are not filled properly, false otherwise.</returns>
         private bool ValidateFields()
         {
-            // Pushing the text into the bound rule first makes the data-error checks run on what
+            // Pushing the text into the bound rule first makes the validation rules run on what
             // is currently typed.
             NameBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             OidBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
