@@ -1,5 +1,6 @@
 #region Using Directives
 
+using System.Security;
 using System.Xml;
 
 #endregion
@@ -29,12 +30,13 @@ namespace SCOM.NetworkMonitoring.MPGenerator
         #region Methods
 
         /// <summary>
-        /// Name and description are placed into the XML unescaped; one call adds one entry, so
-        /// calling twice with the same element ID adds a duplicate.
+        /// Name and description are escaped before they are placed into the XML; one call adds one
+        /// entry, so calling twice with the same element ID adds a duplicate.
         /// </summary>
         public static void GenerateDisplayString(XmlNode wrapperXml, string elementId, string name, string description)
         {
-            var dispString = string.Format(DisplayStringTemplate, elementId, name, description);
+            var dispString = string.Format(DisplayStringTemplate, elementId, SecurityElement.Escape(name),
+                SecurityElement.Escape(description));
             XmlUtil.AppendChildXmlString(wrapperXml, DisplayStringsPath, dispString);
         }
 

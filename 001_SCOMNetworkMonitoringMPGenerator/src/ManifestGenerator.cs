@@ -3,6 +3,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
     #region Using Directives
 
     using System;
+    using System.Security;
     using System.Xml;
 
     #endregion
@@ -90,7 +91,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             // default token applies to every reference alike.
             var token = manifest.DirtyPublicKeyToken && !string.IsNullOrWhiteSpace(manifest.PublicKeyToken) ?
                                                     manifest.PublicKeyToken : XmlConfigObj.DefaultToken;
-            var manifestText = string.Format(ManifestTemplate, XmlConfigObj.MpId, manifest.Version, manifest.Name,
+            var manifestText = string.Format(ManifestTemplate, XmlConfigObj.MpId, manifest.Version, SecurityElement.Escape(manifest.Name),
                 token);
             // Inserted as the first child because the manifest has to lead the package document,
             // whatever was added before it.

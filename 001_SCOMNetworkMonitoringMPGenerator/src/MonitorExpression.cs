@@ -89,7 +89,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                 }
 
                 // Without an Expression child neither Expression nor SnmpOidExpr is set, and
-                // Validate then calls through a null Expression.
+                // Validate reports the missing child.
                 var conditionExprNode = inputNode.SelectSingleNode("Expression");
                 if (conditionExprNode == null)
                 {
@@ -113,7 +113,14 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             }
             
             // The node name passed is what the condition's error messages report as the parent.
-            Expression.Validate("Expression");
+            if (DirtyExpression)
+            {
+                Expression.Validate("Expression");
+            }
+            else
+            {
+                DiagnosticObj.LogError(ExceptionId.ChildNodeNotFound, "Expression", "MonitorExpression");
+            }
         }
     }
 }

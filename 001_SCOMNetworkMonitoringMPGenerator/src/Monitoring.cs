@@ -146,7 +146,11 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                     var monitorNode in
                         monitorsNode.ChildNodes.Cast<XmlNode>().Where(monitorNode => !(monitorNode is XmlComment)))
                 {
-                    UnitMonitors.Add(XmlObjectFactory.CreateXmlObject(monitorNode) as UnitMonitor);
+                    var unitMonitor = XmlObjectFactory.CreateXmlObject(monitorNode) as UnitMonitor;
+                    if (unitMonitor != null)
+                    {
+                        UnitMonitors.Add(unitMonitor);
+                    }
                 }
             }
         #endregion ctors

@@ -179,7 +179,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                       <SNMPv3PrivProtocol>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.SnmpV3.MonitoringAccount""]/PrivacyProtocol$</SNMPv3PrivProtocol>
                       <SNMPv3PrivPassword>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.SnmpV3.MonitoringAccount""]/PrivacyKey$</SNMPv3PrivPassword>
                       <SNMPv3ContextName>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.SnmpV3.MonitoringAccount""]/ContextName$</SNMPv3ContextName>
-                      <IP>$Config/FirstIP$</IP>
+                      <IP>$Config/SecondIP$</IP>
                       <CommunityString>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.Snmp.MonitoringAccount""]/CommunityString$</CommunityString>
                       <Version>$Config/SecondVersion$</Version>
                       <SnmpVarBinds>$Config/SecondSnmpVarBinds$</SnmpVarBinds>
@@ -200,7 +200,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                       <SNMPv3PrivProtocol>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.SnmpV3.MonitoringAccount""]/PrivacyProtocol$</SNMPv3PrivProtocol>
                       <SNMPv3PrivPassword>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.SnmpV3.MonitoringAccount""]/PrivacyKey$</SNMPv3PrivPassword>
                       <SNMPv3ContextName>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.SnmpV3.MonitoringAccount""]/ContextName$</SNMPv3ContextName>
-                      <IP>$Config/FirstIP$</IP>
+                      <IP>$Config/ThirdIP$</IP>
                       <CommunityString>$RunAs[Name=""NetworkLibrary!System.NetworkManagement.Snmp.MonitoringAccount""]/CommunityString$</CommunityString>
                       <Version>$Config/ThirdVersion$</Version>
                       <SnmpVarBinds>$Config/ThirdSnmpVarBinds$</SnmpVarBinds>

@@ -48,14 +48,13 @@ namespace SCOM.NetworkMonitoring.MPGenerator
         /// <param name="childNode">An (Xml element node to be added</param>
         public static void AppendChildXmlNode(XmlNode inputXml, string parentPath, XmlNode childNode)
         {
-            // A null parentPath means inputXml itself is the parent. If the XPath matches nothing,
-            // the child is dropped without notice.
-            XmlNode parentNode = (parentPath == null) ? inputXml : inputXml.SelectSingleNode(parentPath);
+            // A null parentPath means inputXml itself is the parent, or its root element when it is
+            // a document. If the XPath matches nothing, the child is dropped without notice.
+            XmlNode parentNode = (parentPath == null) ? ((inputXml as XmlDocument)?.DocumentElement ?? inputXml) : inputXml.SelectSingleNode(parentPath);
             if (parentNode == null)
                 return;
             // ImportNode copies the child into the parent's document, because a node from another
-            // document cannot be appended directly. A parent with no owner document, such as an
-            // XmlDocument itself, gets nothing.
+            // document cannot be appended directly. A parent with no owner document gets nothing.
             if (parentNode.OwnerDocument != null)
                 parentNode.AppendChild(parentNode.OwnerDocument.ImportNode(childNode, true));
         }
@@ -73,7 +72,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
         /// </summary>
         public static void AddFirstChildXmlNode(XmlNode inputXml, string parentPath, XmlNode childNode)
         {
-            XmlNode parentNode = (parentPath == null) ? inputXml : inputXml.SelectSingleNode(parentPath);
+            XmlNode parentNode = (parentPath == null) ? ((inputXml as XmlDocument)?.DocumentElement ?? inputXml) : inputXml.SelectSingleNode(parentPath);
             if (parentNode == null)
                 return;
             if (parentNode.OwnerDocument != null)

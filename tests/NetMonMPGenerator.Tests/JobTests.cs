@@ -30,12 +30,12 @@ namespace NetMonMPGenerator.Tests
         [Fact]
         public void ManifestAndDeviceBecomeIdentityClassAndDiscovery()
         {
-            var pack = Generator.PackOf("<Root><Manifest><Id>Test.Pack</Id><Name>Edge</Name><Version>2.1.0.0</Version><PublicKeyToken>0123456789abcdef</PublicKeyToken></Manifest>"
-                + "<Device Name=\"Router1\" Description=\"Edge router\"><DeviceDiscovery><SysObjId>1.3.6.1.4.1.9.1.1</SysObjId><Type>Router</Type><Vendor>Contoso</Vendor><Model>R1</Model></DeviceDiscovery></Device></Root>");
+            var pack = Generator.PackOf("<Root><Manifest><Id>Test.Pack</Id><Name>Edge &amp; Core</Name><Version>2.1.0.0</Version><PublicKeyToken>0123456789abcdef</PublicKeyToken></Manifest>"
+                + "<Device Name=\"Router1\" Description=\"Edge &lt;router&gt;\"><DeviceDiscovery><SysObjId>1.3.6.1.4.1.9.1.1</SysObjId><Type>Router</Type><Vendor>Contoso</Vendor><Model>R1</Model></DeviceDiscovery></Device></Root>");
 
             Assert.Equal("Test.Pack", Text(pack, "Manifest/Identity/ID"));
             Assert.Equal("2.1.0.0", Text(pack, "Manifest/Identity/Version"));
-            Assert.Equal("Edge", Text(pack, "Manifest/Name"));
+            Assert.Equal("Edge & Core", Text(pack, "Manifest/Name"));
             var tokens = Texts(pack, "Manifest/References/Reference/PublicKeyToken");
             Assert.Equal(9, tokens.Length);
             Assert.All(tokens, token => Assert.Equal("0123456789abcdef", token));
@@ -52,9 +52,9 @@ namespace NetMonMPGenerator.Tests
             var dataSource = pack.SelectSingleNode("TypeDefinitions/ModuleTypes/DataSourceModuleType[@ID='" + dataSourceId + "']");
             Assert.Equal(4, dataSource.SelectNodes(".//InstanceSettings/Settings/Setting").Count);
 
-            Assert.Equal("Edge Management Pack", Text(pack, "LanguagePacks/LanguagePack/DisplayStrings/DisplayString[@ElementID='Test.Pack']/Description"));
+            Assert.Equal("Edge & Core Management Pack", Text(pack, "LanguagePacks/LanguagePack/DisplayStrings/DisplayString[@ElementID='Test.Pack']/Description"));
             Assert.Equal("Router1", Text(pack, "LanguagePacks/LanguagePack/DisplayStrings/DisplayString[@ElementID='" + classId + "']/Name"));
-            Assert.Equal("Edge router", Text(pack, "LanguagePacks/LanguagePack/DisplayStrings/DisplayString[@ElementID='" + classId + "']/Description"));
+            Assert.Equal("Edge <router>", Text(pack, "LanguagePacks/LanguagePack/DisplayStrings/DisplayString[@ElementID='" + classId + "']/Description"));
         }
 
         [Fact]
@@ -93,6 +93,8 @@ namespace NetMonMPGenerator.Tests
             var monitors = pack.SelectNodes("Monitoring/Monitors/UnitMonitor").Cast<XmlElement>().ToArray();
 
             Assert.Equal(((XmlElement)pack.SelectSingleNode("TypeDefinitions/MonitorTypes/UnitMonitorType")).GetAttribute("ID"), monitors[0].GetAttribute("TypeID"));
+            Assert.Equal(new[] { "$Config/FirstIP$", "$Config/SecondIP$", "$Config/ThirdIP$" },
+                Texts(pack, "TypeDefinitions/MonitorTypes/UnitMonitorType/MonitorImplementation/MemberModules/DataSource/IP"));
             Assert.Equal(new[] { "Success", "Warning", "Error" },
                 monitors[0].SelectNodes("OperationalStates/OperationalState/@HealthState").Cast<XmlNode>().Select(n => n.Value));
             Assert.Equal(VarBind("1.3.6.7"), Text(monitors[0], "Configuration/FirstExpression/SimpleExpression/ValueExpression/NumericValue/XPathQuery[@Type='Double']"));

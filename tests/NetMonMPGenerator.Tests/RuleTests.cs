@@ -112,7 +112,8 @@ namespace NetMonMPGenerator.Tests
                 + "<Rules><PerfRule>A</PerfRule><PerfRule Name=\"P\" Description=\"a &amp; b\">A</PerfRule><TrapEventRule Name=\"E\"/>"
                 + "<TrapAlertRule Name=\"T\" EventNumber=\"-1\" Priority=\"Urgent\" Severity=\"Bad\"/></Rules><Monitors><UnitMonitor Name=\" \"/>"
                 + "<UnitMonitor Name=\"M\"><FirstExpression State=\"Fine\"><Expression Operator=\"Bigger\" Value=\"1\" DataType=\"Float\">A</Expression></FirstExpression>"
-                + "<SecondExpression><Expression Operator=\"Equal\" DataType=\"Integer\">A</Expression></SecondExpression></UnitMonitor></Monitors></Monitoring>"));
+                + "<SecondExpression><Expression Operator=\"Equal\" DataType=\"Integer\">A</Expression></SecondExpression><ThirdExpression State=\"Error\"/></UnitMonitor>"
+                + "<PerfRule Name=\"InMonitors\">A</PerfRule></Monitors></Monitoring>"));
 
             Assert.Contains("Error: The Oid name 'bad name' is not valid: it must not be empty or hold white space or ':'.", errors);
             Assert.Contains("Error: The Oid 'Empty' has no value.", errors);
@@ -132,6 +133,7 @@ namespace NetMonMPGenerator.Tests
             Assert.Contains("Error: 'Float' is not a valid DataType.", errors);
             Assert.Contains("Error: The State attribute is missing from a monitor expression.", errors);
             Assert.Contains("Error: The Value attribute of the Expression node is missing.", errors);
+            Assert.Contains("Error: The Expression node is missing under the MonitorExpression node.", errors);
         }
     }
 }
