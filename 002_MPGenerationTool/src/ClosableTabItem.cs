@@ -140,7 +140,10 @@ namespace MPGenerationTool
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
-            ((ClosableHeader)Header).CloseButton.Visibility = Visibility.Hidden;
+            if (!IsSelected)
+            {
+                ((ClosableHeader)Header).CloseButton.Visibility = Visibility.Hidden;
+            }
         }
     }
 }

@@ -603,18 +603,18 @@ namespace MPGenerationTool
             {
                 string xmlFilePath = GetXmlFilePath();
                 exitCode = -1;
-                Process process = new Process();
+                using Process process = new Process();
                 process.StartInfo.FileName = NetMonMpGeneratorExePath;
                 process.StartInfo.Arguments = "-W -I \"" + xmlFilePath + "\" -O \""
                                               + xmlFilePath.Substring(0, xmlFilePath.LastIndexOf('\\'))
                                               + "\"";
                 process.StartInfo.UseShellExecute = false;
-                process.StartInfo.RedirectStandardError = true;
+                process.StartInfo.RedirectStandardError = false;
                 process.StartInfo.RedirectStandardOutput = true;
                 process.StartInfo.CreateNoWindow = true;
                 process.Start();
                 // Stdout is read to the end before waiting, so a full output pipe cannot block the
-                // child; stderr is redirected but not read.
+                // child; stderr is not redirected, so no unread pipe can fill.
                 string result = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 exitCode = process.ExitCode;

@@ -29,7 +29,7 @@ namespace MPGenerationTool
         public Monitoring MonitoringInfo;
         /// <summary>
         /// Parameterless constructor used by XmlSerializer; it leaves ComponentDiscovery empty, so
-        /// ValidateComponentInfo would throw on such an instance until a discovery entry is added.
+        /// ValidateComponentInfo fails on such an instance until a discovery entry is added.
         /// </summary>
         public Component()
         {
@@ -75,7 +75,7 @@ namespace MPGenerationTool
             }
 
             // Only the first discovery entry is checked; any later entries are not validated here.
-            if (!ComponentDiscovery[0].ValidateProperties())
+            if (ComponentDiscovery.Count == 0 || !ComponentDiscovery[0].ValidateProperties())
             {
                 return false;
             }

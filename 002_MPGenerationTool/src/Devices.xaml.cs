@@ -58,7 +58,7 @@ namespace MPGenerationTool
             string filePath = folderPath + System.IO.Path.DirectorySeparatorChar + CommonUtilities.FetchManifest().Id;
             // Any ID that contains ".xml" anywhere is used as it stands. Otherwise ".xml" is
             // appended, so ID "Pkg" gives C:\proj\Pkg.xml.
-            if (!filePath.Contains(".xml"))
+            if (!manifestInfo.Id.Contains(".xml"))
                 filePath += ".xml";
             CommonUtilities.SetMpFilePath(filePath);
 

@@ -121,7 +121,7 @@ namespace MPGenerationTool
         private List <string> getOidList(string oids)
         {
             var oidList = new List <string>();
-            foreach(string oid in oids.Split(','))
+            foreach(string oid in oids.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {
                 oidList.Add(oid.Trim());
             }

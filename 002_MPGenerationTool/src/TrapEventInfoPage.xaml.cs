@@ -127,13 +127,13 @@ namespace MPGenerationTool
         }
 
         /// <summary>
-        /// Comma-separated input is trimmed per entry; empty text gives a list holding one empty
-        /// string.
+        /// Comma-separated input is trimmed per entry and empty entries are dropped; empty text
+        /// gives an empty list.
         /// </summary>
         private List <string> getOidList(string oids)
         {
             var oidList = new List<string>();
-            foreach(string oid in oids.Split(','))
+            foreach(string oid in oids.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                 oidList.Add(oid.Trim());
             return oidList;
         }

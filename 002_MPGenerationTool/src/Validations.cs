@@ -123,7 +123,7 @@ namespace MPGenerationTool {
                         oidArr.RemoveAt(0);
                     }
                     foreach (var item in oidArr) {
-                        if (!item.All(x => Char.IsDigit(x))) {
+                        if (item.Length == 0 || !item.All(x => Char.IsDigit(x))) {
                             return new ValidationResult(false, "Only numeric digits are allowed in a OID.");
                         }
                     }
@@ -147,13 +147,13 @@ namespace MPGenerationTool {
         }
 
         /// <summary>
-        /// Entries are not trimmed. "1.3, 1.4" gives "1.3" and " 1.4", and an empty string gives
-        /// one empty entry.
+        /// Entries are trimmed and empty ones dropped. "1.3, 1.4" gives "1.3" and "1.4", and an
+        /// empty string gives an empty list.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             var temp = new List<string>();
             string a = (String)value;
-            foreach (string s in a.Split(',')) {
+            foreach (string s in a.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) {
                 temp.Add(s);
             }
             return temp;

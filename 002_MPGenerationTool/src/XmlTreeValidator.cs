@@ -26,7 +26,7 @@ namespace MPGenerationTool {
                     if (!String.IsNullOrEmpty(temp)) {
                         // ValidateComponentInfo returns only the message prefix, so the component
                         // name and tag are added here.
-                        error += temp + component.Name + ToolResources.IncompleteTag;
+                        error += temp + component.Name + ToolResources.IncompleteTag + Environment.NewLine;
                     }
                     error += ValidateRules(component.MonitoringInfo.Rules, deviceIndex);
                     error += ValidateUnitMonitors(component.MonitoringInfo.Monitors, deviceIndex);
