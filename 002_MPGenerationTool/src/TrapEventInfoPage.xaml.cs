@@ -134,7 +134,7 @@ namespace MPGenerationTool
         {
             var oidList = new List<string>();
             foreach(string oid in oids.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
-                oidList.Add(oid.Trim());
+                oidList.Add(oid);
             return oidList;
         }
 
