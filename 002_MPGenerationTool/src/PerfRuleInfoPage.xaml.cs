@@ -123,8 +123,10 @@ namespace MPGenerationTool
             }
 
             // The typed OID is registered under the device and component and replaced by its GUID
-            // key, which is what the rule stores.
-            string oid = OidMapper.InsertOidAndFetchGuid(_deviceIndex, _componentIndex, OidBox.Text);
+            // key, which is what the rule stores. A new rule whose name is taken registers nothing,
+            // as the name check below refuses it.
+            string oid = _updateNode == null && !CommonUtilities.VerifyRuleMonitorNameValidity(NameBox.Text) ? null
+                : OidMapper.InsertOidAndFetchGuid(_deviceIndex, _componentIndex, OidBox.Text);
 
             if (_updateNode == null)
             {

@@ -31,7 +31,9 @@ namespace MPGenerationTool
             this.DataContext = new TrapAlertRule();
             _updateNode = null;
             _deviceIndex = deviceIndex;
-            _componentIndex = componentIndex;
+            // Trap rules are stored on the device, the only place the generator reads them, so a
+            // new rule opened under a component goes to its device.
+            _componentIndex = -1;
             _tabItem = CommonUtilities.FetchTab(tabIndex);
             _formOpenedFirst = true;
             PopulateComboBoxes();
@@ -139,9 +141,8 @@ namespace MPGenerationTool
             if (_updateNode == null)
             {
                 var rule = new TrapAlertRule( NameBox.Text, TrapAlertDescriptionBox.Text, new Alert( AlertNameBox.Text, DescriptionBox.Text ), EventNumberBox.Text, PriorityCombobox.Text, SeverityComboBox.Text, getOidList( OidBox.Text ) );
-                // Only a device-level rule, with component index -1, is added to the model and
-                // tree here; for other indices nothing is stored but the tab is still marked saved
-                // below.
+                // A new rule always has component index -1 (see the constructor), so it is added
+                // to the device in the model and tree here.
                 if (_componentIndex == -1)
                 {
                     // Rule and monitor names must be unique; a duplicate stops the save before

@@ -27,7 +27,9 @@ namespace MPGenerationTool
             this.DataContext = new TrapEventRule();
             _updateNode = null;
             _deviceIndex = deviceIndex;
-            _componentIndex = componentIndex;
+            // Trap rules are stored on the device, the only place the generator reads them, so a
+            // new rule opened under a component goes to its device.
+            _componentIndex = -1;
             _tabItem = CommonUtilities.FetchTab(tabIndex);
             _formOpenedFirst = true;
             _titleIndex = CommonUtilities.ReturnCounterNext();
@@ -78,8 +80,8 @@ namespace MPGenerationTool
             if (_updateNode == null)
             {
                 var rule = new TrapEventRule( NameBox.Text, DescriptionBox.Text, EventBox.Text, getOidList( OidBox.Text));
-                // Only device-level rules, with component index -1, are stored; other indices
-                // still mark the tab saved.
+                // A new rule always has component index -1 (see the constructor), so it is stored
+                // on the device.
                 if (_componentIndex == -1)
                 {
                     // A duplicate name aborts creation with a message and leaves the tab unsaved.

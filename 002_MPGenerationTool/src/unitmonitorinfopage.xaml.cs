@@ -262,6 +262,15 @@ namespace MPGenerationTool
             if (ValidateFields())
                 return;
 
+            //Ensuring the uniqueness of the name of a new monitor
+            if (_updateNode == null && !CommonUtilities.VerifyRuleMonitorNameValidity(NameBox.Text))
+            {
+                // Nothing has been added to the device, its OIDs or the tree at this point, so
+                // returning leaves the model unchanged.
+                MessageBox.Show(ToolResources.UnitMonitorDuplicateCreateMessage, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
+            }
+
             // Each OID is registered with the mapper and replaced by a GUID, which is what the
             // monitor stores.
             FirstExpression firstExpression = new FirstExpression(StateComboBox.Text, new Expression(OperatorComboBox.Text, ValueBox.Text,
@@ -289,15 +298,6 @@ namespace MPGenerationTool
             // rather than updated.
             if (_updateNode == null)
             {
-                //Ensuring the uniqueness of the name
-                if (!CommonUtilities.VerifyRuleMonitorNameValidity(NameBox.Text))
-                {
-                    // Nothing has been added to the device or to the tree at this point, so
-                    // returning leaves the model unchanged.
-                    MessageBox.Show(ToolResources.UnitMonitorDuplicateCreateMessage, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                    return;
-                }
-
                 // New entry to be added here.
                 if (_componentIndex < 0)
                 {
