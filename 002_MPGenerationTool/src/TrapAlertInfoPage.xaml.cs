@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace MPGenerationTool
 {
     /// <summary>
-    /// Interaction logic for TrapAlertOidInfoPage.xaml
+    /// Interaction logic for TrapAlertInfoPage.xaml
     /// </summary>
     public partial class TrapAlertInfoPage : Page
     {

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 namespace MPGenerationTool
 {
     /// <summary>
-    /// Interaction logic for TrapEventOidInfoPage.xaml
+    /// Interaction logic for TrapEventInfoPage.xaml
     /// </summary>
     public partial class TrapEventInfoPage : Page
     {
