@@ -510,7 +510,6 @@ namespace MPGenerationTool
         {
             try
             {
-                List<uint> oidIntList = new List<uint>();
                 string[] multinodesValues = oidVals.Split(new char[] { ',' });
 
                 foreach (string oidVal in multinodesValues)
@@ -707,7 +706,7 @@ namespace MPGenerationTool
             TabControl tabControls = Application.Current.Properties["tabControl"] as TabControl;
             foreach (ClosableTabItem tabItem in tabControls.Items)
             {
-                if (tabItem.Title.ElementAt(tabItem.Title.Length - 1).Equals('*'))
+                if (tabItem.Title.ElementAt(tabItem.Title.Length - 1).Equals(Asterix[0]))
                 {
                     return false;
                 }

@@ -48,7 +48,7 @@ namespace MPGenerationTool
             var component = new Component(CommonUtilities.FetchComponent(deviceIndex, componentIndex));
             // Must run before DataContext is set, so the condition section is shown for a
             // component that already has an operator.
-            checBoxClicked(component);
+            SetConditionCheckBox(component);
             populateComboBoxes();
             DataContext = component;
             _formOpenedFirst = true;
@@ -58,12 +58,12 @@ namespace MPGenerationTool
         ///  Checkbox is check flag the conditional section is loaded and operator and value details
         ///  is fetched from the componet.
         /// </summary>
-        /// <param name="componenet">Component object with the details.</param>
-        private void checBoxClicked(Component componenet)
+        /// <param name="component">Component object with the details.</param>
+        private void SetConditionCheckBox(Component component)
         {
             // Indexes the first discovery entry, so a stored component with an empty discovery
             // list throws here.
-            if (!string.IsNullOrEmpty(componenet.ComponentDiscovery[0].OperatorValue))
+            if (!string.IsNullOrEmpty(component.ComponentDiscovery[0].OperatorValue))
             {
                 ConditionCheckBox.IsChecked = true;
             }
@@ -83,7 +83,7 @@ namespace MPGenerationTool
             // -1 marks that no stored component exists yet.
             _componentIndex = -1;
             _tabItem = CommonUtilities.FetchTab(tabIndex);
-            var component = new Component((componentType).ToString());
+            var component = new Component(componentType.ToString());
             // The bindings and the save handler read discovery entry 0, so a new component needs
             // one entry before DataContext is set.
             component.ComponentDiscovery.Add(new DiscoveryOid());
@@ -347,7 +347,7 @@ namespace MPGenerationTool
 
                 // Type can be edited for Custom components or for type names that are not values
                 // of the enum.
-                if (TypeBox.Text.ToString().Equals(ComponentTypeEnum.Custom.ToString()) || !Enum.IsDefined(typeof(ComponentTypeEnum), TypeBox.Text))
+                if (TypeBox.Text.Equals(ComponentTypeEnum.Custom.ToString()) || !Enum.IsDefined(typeof(ComponentTypeEnum), TypeBox.Text))
                 {
                     TypeBox.IsReadOnly = false;
                     TypeBox.IsEnabled = true;
@@ -361,7 +361,7 @@ namespace MPGenerationTool
             else if (_updateNode == null && string.IsNullOrEmpty(NameBox.Text))
             {
                 NameBox.Text = MPGenerationTool.Resources.ToolResources.New + " " + TypeBox.Text + " " + MPGenerationTool.Resources.ToolResources.Component + " " + _titleIndex;
-                if (TypeBox.Text.ToString().Equals(ComponentTypeEnum.Custom.ToString()) || !Enum.IsDefined(typeof(ComponentTypeEnum), TypeBox.Text))
+                if (TypeBox.Text.Equals(ComponentTypeEnum.Custom.ToString()) || !Enum.IsDefined(typeof(ComponentTypeEnum), TypeBox.Text))
                 {
                     TypeBox.IsReadOnly = false;
                     TypeBox.IsEnabled = true;
@@ -411,10 +411,9 @@ namespace MPGenerationTool
             {
                 _tabItem.Edit();
             }
-            bool isEnabled = true;
-            DataTypeCombobox.IsEnabled = isEnabled;
-            ValueBox.IsEnabled = isEnabled;
-            OperatorComboBox.IsEnabled = isEnabled;
+            DataTypeCombobox.IsEnabled = true;
+            ValueBox.IsEnabled = true;
+            OperatorComboBox.IsEnabled = true;
         }
     }
 }

@@ -77,7 +77,7 @@ namespace MPGenerationTool
             VersionBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             bool isValidationErrorPresent = (Validation.GetHasError(IdBox) || Validation.GetHasError(NameBox) || Validation.GetHasError(VersionBox));
             if (isValidationErrorPresent)
-                MessageBox.Show(MPGenerationTool.Resources.FormResources.MissingField, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Hand);
+                MessageBox.Show(MPGenerationTool.Resources.FormResources.MissingField, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Error);
             return isValidationErrorPresent;
         }
 

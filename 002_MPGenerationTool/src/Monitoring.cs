@@ -65,8 +65,8 @@ namespace MPGenerationTool {
                     continue;
                 }
                 if (rule.GetType() == typeof(PerfRule)) {
-                    var temp = rule as PerfRule;
-                    if (!temp.Validate(deviceIndex))
+                    var perfRule = rule as PerfRule;
+                    if (!perfRule.Validate(deviceIndex))
                         return false;
                 }
             }
@@ -116,9 +116,9 @@ namespace MPGenerationTool {
         /// </summary>
         public string FindEventNumber(string val) {
             foreach (var item in Rules) {
-                var temp = item as TrapEventRule;
-                if (temp != null && temp.EventNumber.Equals(val)) {
-                    return temp.EventNumber;
+                var trapEventRule = item as TrapEventRule;
+                if (trapEventRule != null && trapEventRule.EventNumber.Equals(val)) {
+                    return trapEventRule.EventNumber;
                 }
             }
             return null;

@@ -49,8 +49,8 @@ namespace MPGenerationTool
 
             // The stored GUID is resolved against the device used for validation on open; a null
             // result means the key is unknown there.
-            string oidVaue = OidMapper.FetchOidValue(CommonUtilities.FetchDeviceForValidationonOpen(deviceIndex), Oid);
-            if (oidVaue == null)
+            string oidValue = OidMapper.FetchOidValue(CommonUtilities.FetchDeviceForValidationonOpen(deviceIndex), Oid);
+            if (oidValue == null)
             {
                 return false;
             }
@@ -58,7 +58,7 @@ namespace MPGenerationTool
             {
                 // Only a key that resolves to a value that passes the OID format check makes the
                 // rule valid.
-                return CommonUtilities.ValidateOid(oidVaue);
+                return CommonUtilities.ValidateOid(oidValue);
             }
         }
     }

@@ -53,9 +53,9 @@ namespace MPGenerationTool
             _componentIndex = componentIndex;
             // The form edits a fresh TrapAlertRule built from the node's values, so cancelled
             // edits do not touch the stored rule until Save.
-            var clonedNode = (node.ObjPointer as TrapAlertRule);
-            var rule = new TrapAlertRule(clonedNode.Name, clonedNode.Description, clonedNode.Alert,
-                clonedNode.EventNumber, clonedNode.Priority, clonedNode.Severity, clonedNode.Oids);
+            var storedRule = node.ObjPointer as TrapAlertRule;
+            var rule = new TrapAlertRule(storedRule.Name, storedRule.Description, storedRule.Alert,
+                storedRule.EventNumber, storedRule.Priority, storedRule.Severity, storedRule.Oids);
             PopulateComboBoxes();
             DataContext = rule;
             _tabItem = CommonUtilities.FetchTab(tabIndex);
@@ -154,7 +154,7 @@ namespace MPGenerationTool
                     }
                     else
                     {
-                        MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateCreateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                        MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateCreateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Information);
                         return;
                     }
 
@@ -179,7 +179,7 @@ namespace MPGenerationTool
                     // A duplicate rename reverts the name box, yet the other fields below are
                     // still saved.
                     NameBox.Text = (_updateNode.ObjPointer as TrapAlertRule).Name;
-                    MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateUpdateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateUpdateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Information);
                 }
                 
                 (_updateNode.ObjPointer as TrapAlertRule).Description = TrapAlertDescriptionBox.Text;
@@ -213,7 +213,7 @@ namespace MPGenerationTool
                 Validation.GetHasError( EventNumberBox ) || Validation.GetHasError( PriorityCombobox ) ||
                Validation.GetHasError( SeverityComboBox ) || Validation.GetHasError( AlertNameBox ) )
             {
-                MessageBox.Show( MPGenerationTool.Resources.FormResources.MissingField, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Hand );
+                MessageBox.Show( MPGenerationTool.Resources.FormResources.MissingField, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Error );
                 return true;
             }
             return false;

@@ -64,7 +64,7 @@ namespace MPGenerationTool
             if ( Validation.GetHasError( NameBox ) || Validation.GetHasError( EventBox ) ||
                 Validation.GetHasError( OidBox ) )
             {
-                MessageBox.Show( MPGenerationTool.Resources.FormResources.MissingField, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Hand );
+                MessageBox.Show( MPGenerationTool.Resources.FormResources.MissingField, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Error );
                 return true;
             }
             return false;
@@ -92,7 +92,7 @@ namespace MPGenerationTool
                     }
                     else
                     {
-                        MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateCreateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                        MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateCreateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Information);
                         return;
                     }
 
@@ -114,7 +114,7 @@ namespace MPGenerationTool
                 {
                     // A rejected rename restores the old name but still saves the other fields.
                     NameBox.Text = (_updateNode.ObjPointer as TrapEventRule).Name;
-                    MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateUpdateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    MessageBox.Show(MPGenerationTool.Resources.ToolResources.RuleDuplicateUpdateMessage, MPGenerationTool.Resources.ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Information);
                 }
 
                 (_updateNode.ObjPointer as TrapEventRule).EventNumber = EventBox.Text;

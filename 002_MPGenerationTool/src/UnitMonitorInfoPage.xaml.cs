@@ -102,7 +102,7 @@ namespace MPGenerationTool
             _tabItem.Title = (node.ObjPointer as UnitMonitor).Name;
             // The form edits a separate instance, so the node's monitor changes only when
             // saveButton_Click assigns the new values.
-            UnitMonitor monitor = new UnitMonitor((node.ObjPointer as UnitMonitor));
+            UnitMonitor monitor = new UnitMonitor(node.ObjPointer as UnitMonitor);
             // Monitors saved without a third expression have none, but the bindings need an object
             // to resolve against.
             if (monitor.ThirdExpression == null)
@@ -175,7 +175,7 @@ namespace MPGenerationTool
 
             // The result is true when an error exists, which is the opposite of what the name
             // ValidateFields suggests; callers abort on true.
-            Boolean hasRevealed = Validation.GetHasError(NameBox) || Validation.GetHasError(StateComboBox) || 
+            Boolean hasError = Validation.GetHasError(NameBox) || Validation.GetHasError(StateComboBox) || 
                 Validation.GetHasError(OperatorComboBox) || Validation.GetHasError(DataTypeCombobox) ||
                 Validation.GetHasError(ValueBox) || Validation.GetHasError(OidBox) ||
                 Validation.GetHasError(StateComboBox1) ||
@@ -185,25 +185,25 @@ namespace MPGenerationTool
             // Errors in the hidden third section are ignored unless that section is enabled.
             if (ThirdEnableBox.IsChecked == false)
             {
-                if (hasRevealed)
+                if (hasError)
                 {
                     MessageBox.Show(FormResources.MissingField, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Error);    
                 }
-               return hasRevealed;
+               return hasError;
             }
             else //For third expression.
             {
                 // Errors in the third-expression controls are checked only here, when that
                 // expression is enabled.
-                hasRevealed = hasRevealed ||
+                hasError = hasError ||
                     Validation.GetHasError(StateComboBox2) ||
                      Validation.GetHasError(OperatorComboBox2) || Validation.GetHasError(DataTypeCombobox2) ||
                      Validation.GetHasError(ValueBox2) || Validation.GetHasError(OidBox2);
 
-                if(hasRevealed)
+                if(hasError)
                     MessageBox.Show(FormResources.MissingField, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Error);
 
-                return hasRevealed;
+                return hasError;
             }
         }
 
@@ -267,7 +267,7 @@ namespace MPGenerationTool
             {
                 // Nothing has been added to the device, its OIDs or the tree at this point, so
                 // returning leaves the model unchanged.
-                MessageBox.Show(ToolResources.UnitMonitorDuplicateCreateMessage, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                MessageBox.Show(ToolResources.UnitMonitorDuplicateCreateMessage, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
             }
 
@@ -333,7 +333,7 @@ namespace MPGenerationTool
                     // On a name clash only the name is reverted. The description and expressions
                     // below are still saved.
                     NameBox.Text = (_updateNode.ObjPointer as UnitMonitor).Name;
-                    MessageBox.Show(ToolResources.UnitMonitorDuplicateUpdateMessage, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                    MessageBox.Show(ToolResources.UnitMonitorDuplicateUpdateMessage, ToolResources.Note, MessageBoxButton.OK, MessageBoxImage.Information);
                 }
 
                 (_updateNode.ObjPointer as UnitMonitor).Description = DescriptionBox.Text;

@@ -151,12 +151,12 @@ namespace MPGenerationTool {
         /// empty string gives an empty list.
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
-            var temp = new List<string>();
-            string a = (String)value;
-            foreach (string s in a.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) {
-                temp.Add(s);
+            var list = new List<string>();
+            string text = (String)value;
+            foreach (string s in text.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)) {
+                list.Add(s);
             }
-            return temp;
+            return list;
         }
     }
 

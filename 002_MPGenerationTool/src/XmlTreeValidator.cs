@@ -20,13 +20,13 @@ namespace MPGenerationTool {
                 error += ValidateDeviceInfo(device);
                 error += ValidateRules(device.MonitoringInfo.Rules, deviceIndex);
                 error += ValidateUnitMonitors(device.MonitoringInfo.Monitors, deviceIndex);
-                string temp;
+                string componentError;
                 foreach (var component in device.Components) {
-                    temp = ValidateComponentInfo(component);
-                    if (!String.IsNullOrEmpty(temp)) {
+                    componentError = ValidateComponentInfo(component);
+                    if (!String.IsNullOrEmpty(componentError)) {
                         // ValidateComponentInfo returns only the message prefix, so the component
                         // name and tag are added here.
-                        error += temp + component.Name + ToolResources.IncompleteTag + Environment.NewLine;
+                        error += componentError + component.Name + ToolResources.IncompleteTag + Environment.NewLine;
                     }
                     error += ValidateRules(component.MonitoringInfo.Rules, deviceIndex);
                     error += ValidateUnitMonitors(component.MonitoringInfo.Monitors, deviceIndex);
@@ -50,8 +50,8 @@ namespace MPGenerationTool {
                     continue;
                 }
                 if (rule is PerfRule) {
-                    var temp = rule as PerfRule;
-                    if (!temp.Validate(deviceIndex)) {
+                    var perfRule = rule as PerfRule;
+                    if (!perfRule.Validate(deviceIndex)) {
                         errorString += 
                             String.Format(ToolResources.IncompletePerfRuleInfo, rule.Name) + Environment.NewLine;
                     }
