@@ -1,5 +1,4 @@
 using System.Xml;
-using SCOM.NetworkMonitoring.MPGenerator;
 
 namespace SCOM.NetworkMonitoring.MPGenerator
 {

@@ -140,10 +140,10 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                             {
                                 break;
                             }
-                            DataTypeEnum _dataType;
-                            if (attrib.Value != null && Enum.TryParse(attrib.Value.Trim(), true, out _dataType))
+                            DataTypeEnum parsedDataType;
+                            if (attrib.Value != null && Enum.TryParse(attrib.Value.Trim(), true, out parsedDataType))
                             {
-                                DataType = _dataType;
+                                DataType = parsedDataType;
                             }
                             else
                             {

@@ -73,7 +73,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
 
             string target = XmlConfigObj.InsideComponent? TargetHostProp : TargetProp;
 
-            var counterName = XmlConfigObj.InsideComponent ? XmlConfigObj.ComponentType.ToString() : XmlConfigObj.DeviceName;
+            var counterName = XmlConfigObj.InsideComponent ? XmlConfigObj.ComponentType : XmlConfigObj.DeviceName;
 
             var ruleId = XmlConfigObj.GetNewRuleId();
  
@@ -115,10 +115,10 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             }
             
 
-            var ruleSring = string.Format(PerfRuleTemplate, ruleId, classId, target, counterName,snmpVarBinds,
+            var ruleString = string.Format(PerfRuleTemplate, ruleId, classId, target, counterName,snmpVarBinds,
                 computedVal, XmlConfigObj.SnmpExprDataSrcId, counterNameForOid);
 
-            XmlUtil.AppendChildXmlString(wrapperXml, RulesPath, ruleSring);
+            XmlUtil.AppendChildXmlString(wrapperXml, RulesPath, ruleString);
 			// The rule's display name is its own name; the description is used only when flagged.
 			DisplayStringHelper.GenerateDisplayString(wrapperXml, ruleId, perfRule.Name,
                 perfRule.DirtyDescription ? perfRule.Description : string.Empty);
