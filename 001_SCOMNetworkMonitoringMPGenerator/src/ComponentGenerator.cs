@@ -619,11 +619,11 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             }
 
             // Create component class
-            string cmpClass = string.Format(CompClassTemplate, XmlConfigObj.GetComponentClassId(),
+            string compClass = string.Format(CompClassTemplate, XmlConfigObj.GetComponentClassId(),
                 component.CustomComponent ? XmlConfigObj.GetCustomComponentBaseClassName() : XmlConfigObj.GetComponentBaseClassName());
             // The description display string is written only when DirtyDescription is set.
             // Otherwise an empty description is written.
-            XmlUtil.AppendChildXmlString(wrapperXml, ClassTypesPath, cmpClass);
+            XmlUtil.AppendChildXmlString(wrapperXml, ClassTypesPath, compClass);
 
             // Create the display string
             DisplayStringHelper.GenerateDisplayString(wrapperXml, XmlConfigObj.GetComponentClassId(),
@@ -686,9 +686,9 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                 // the oid instance Key. For example, "1.3.6.1.4.1.9.9.13.1.3.1.2.7" gives "7". An
                 // OID with no dot makes LastIndexOf return -1, so Substring(0) returns the whole
                 // string. Key and Index both get that value.
-                string compIndexdataSource = string.Format(CompIndexDataSourceTemplate, XmlConfigObj.GetComponentIndexDataSourceId(),
+                string compIndexDataSource = string.Format(CompIndexDataSourceTemplate, XmlConfigObj.GetComponentIndexDataSourceId(),
                                                 XmlConfigObj.GetComponentIndexClassId());
-                XmlUtil.AppendChildXmlString(wrapperXml, ModuleTypesPath, compIndexdataSource);
+                XmlUtil.AppendChildXmlString(wrapperXml, ModuleTypesPath, compIndexDataSource);
 
                 // Create the data source for the component on the basis of condition snmp oid
                 string snmpOidExprTemplate = compDiscovery.DiscoveryOid.RegExOperator ? RegExExprTemplate : SimpleExprTemplate;

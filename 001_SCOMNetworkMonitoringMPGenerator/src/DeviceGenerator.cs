@@ -259,9 +259,9 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                 //associate unit monitors
                 if (device.Monitoring.DirtyUnitMonitors)
                 {
-                    foreach (var perfMonitor in device.Monitoring.UnitMonitors)
+                    foreach (var unitMonitor in device.Monitoring.UnitMonitors)
                     {
-						new UnitMonitorGenerator().GenerateMpXml(wrapperXml, perfMonitor);
+						new UnitMonitorGenerator().GenerateMpXml(wrapperXml, unitMonitor);
                     }
                 }
 

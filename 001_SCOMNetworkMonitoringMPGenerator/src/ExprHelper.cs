@@ -44,9 +44,9 @@ namespace SCOM.NetworkMonitoring.MPGenerator
         /// <summary>
         /// Returns null for any character other than + - * /, including brackets.
         /// </summary>
-        public static string GetXmlOperator(char Op)
+        public static string GetXmlOperator(char op)
         {
-            switch (Op)
+            switch (op)
             {
                 case '+':
                     return STR_SUMMATION;

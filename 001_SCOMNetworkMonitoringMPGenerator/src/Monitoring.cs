@@ -164,9 +164,9 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             // setter, so a null list never reaches these loops.
             if (DirtyPerfRules)
             {
-                foreach (var dmPerfRule in PerfRules)
+                foreach (var perfRule in PerfRules)
                 {
-                    dmPerfRule.Validate();
+                    perfRule.Validate();
                 }
             }
             if (DirtyUnitMonitors)

@@ -126,7 +126,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
 
 
                                 // Each distinct OID is recorded once, in order of first use.
-                                if (OidList.Contains(strTmp) == false)
+                                if (!OidList.Contains(strTmp))
                                         OidList.Add(strTmp);
                             }
                             strRPN = strRPN + ':' + strTmp;

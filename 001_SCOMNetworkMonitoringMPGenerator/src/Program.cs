@@ -453,10 +453,10 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             // Order matters: the data source ID goes to {0} and the monitor type ID goes to {1}.
             _mpXml = XmlUtil.StringToXmlNode(string.Format(WrapperXmlStr, XmlConfig.XmlConfigObj.SnmpExprDataSrcId, XmlConfig.XmlConfigObj.ThreeStMonitorTypeId));
             
-            RootGenerator _rootGenerator = new RootGenerator();
+            RootGenerator rootGenerator = new RootGenerator();
             // The generator fills the empty sections of the wrapper, such as class types,
             // discoveries, rules, monitors and display strings, in place on _mpXml.
-            _rootGenerator.GenerateMpXml(_mpXml, _rootObj);
+            rootGenerator.GenerateMpXml(_mpXml, _rootObj);
 
             // Generation can add its own errors and warnings, so they are checked again here.
             if (DiagnosticObj.HasWarning)

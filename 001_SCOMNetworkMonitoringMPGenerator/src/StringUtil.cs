@@ -39,9 +39,9 @@ namespace SCOM.NetworkMonitoring.MPGenerator
         {
             if (string.IsNullOrEmpty(str)) return false;
             char[] invalids = Path.GetInvalidFileNameChars();
-            foreach (char kar in invalids)
+            foreach (char invalidChar in invalids)
             {
-                if (str.Contains(kar.ToString()))
+                if (str.Contains(invalidChar.ToString()))
                     return true;
             }
             return false;

@@ -69,12 +69,12 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                 var trapOidsNode = inputNode.SelectSingleNode("TrapOids");
                 if (trapOidsNode != null)
                 {
-                    XmlNodeList trapOidNodes = trapOidsNode.SelectNodes("TrapOid") ;
+                    XmlNodeList trapOidNodes = trapOidsNode.SelectNodes("TrapOid");
                     if (trapOidNodes != null)
                     {
                         // Blank TrapOid entries are skipped; the rest are trimmed.
                         OidList = new List<string>();
-                        foreach (string trapOid in from XmlNode trapOidNode in trapOidNodes from string oid in new[] { trapOidNode.InnerText } where !string.IsNullOrWhiteSpace(oid) select oid)
+                        foreach (string trapOid in from XmlNode trapOidNode in trapOidNodes let oid = trapOidNode.InnerText where !string.IsNullOrWhiteSpace(oid) select oid)
                         {
                             OidList.Add(trapOid.Trim());
                         }
@@ -84,12 +84,12 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                     // The attribute is read whether or not TrapOids exists.
                     if (inputNode.Attributes != null && inputNode.Attributes["EventNumber"] != null)
                     {
-                        uint eventnumber;
+                        uint eventNumber;
                         // Parsing is not trimmed and accepts only 0 to 4294967295; negative or
                         // larger values are logged as invalid.
-                        if (uint.TryParse(inputNode.Attributes["EventNumber"].Value, out eventnumber))
+                        if (uint.TryParse(inputNode.Attributes["EventNumber"].Value, out eventNumber))
                         {
-                            EventNumber = eventnumber;
+                            EventNumber = eventNumber;
                         }
                         else
                         {

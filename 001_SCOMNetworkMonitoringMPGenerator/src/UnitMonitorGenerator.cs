@@ -195,7 +195,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             // A fresh id on every call, so the same input never produces the same id twice across
             // runs.
             var monitorId = XmlConfigObj.GetNewMonitorId();
-            var testTarget = XmlConfigObj.InsideComponent ? XmlConfigObj.GetComponentClassId() : XmlConfigObj.GetDeviceClassId();
+            var classId = XmlConfigObj.InsideComponent ? XmlConfigObj.GetComponentClassId() : XmlConfigObj.GetDeviceClassId();
             var targetHost = XmlConfigObj.InsideComponent ? TargetHostProp : TargetProp;
 
             var oidValues1 = String.Empty;
@@ -213,7 +213,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             // For example "System.NetworkManagement.<32 hex digits>_AlertMessage". The same id is
             // used as the alert message and as the display-string and string-resource key below.
             var alertId = monitorId + AlertIdSuffix;
-            var alertParam1 = XmlConfigObj.InsideComponent ? ComponentAlertParam : NodeAlertParam;
+            var alertParam = XmlConfigObj.InsideComponent ? ComponentAlertParam : NodeAlertParam;
             
             string unitMonitorStr;
             var oidValues3 = String.Empty;
@@ -229,14 +229,14 @@ namespace SCOM.NetworkMonitoring.MPGenerator
 
             if (unitMonitor.DirtyThirdExpression)
             {
-                unitMonitorStr = string.Format(UnitMonitor3StateTemplate, monitorId, testTarget, targetHost,
-                    oidValues1, oidValues2, alertId, alertParam1, firstExpr.State, secondExpr.State, thirdExpr.State,
+                unitMonitorStr = string.Format(UnitMonitor3StateTemplate, monitorId, classId, targetHost,
+                    oidValues1, oidValues2, alertId, alertParam, firstExpr.State, secondExpr.State, thirdExpr.State,
                     oidValues3, XmlConfigObj.ThreeStMonitorTypeId);
             }
             else
             {
-                unitMonitorStr = string.Format(UnitMonitor2StateTemplate, monitorId, testTarget, targetHost,
-                    oidValues1, oidValues2, alertId, alertParam1, firstExpr.State, secondExpr.State);
+                unitMonitorStr = string.Format(UnitMonitor2StateTemplate, monitorId, classId, targetHost,
+                    oidValues1, oidValues2, alertId, alertParam, firstExpr.State, secondExpr.State);
             }
 
             // The templates are parsed only after formatting, so any '<', '&' or quote that
@@ -248,8 +248,8 @@ namespace SCOM.NetworkMonitoring.MPGenerator
             // suffix. It must be formatted again before it can be embedded.
             var bldXml1 = string.Format(BuildExp.BuildXML(firstExpr.SnmpOidExpr.strRPN, firstExpr.SnmpOidExpr.OrigExp),
                 firstExpr.Expression.DataType, oidSuffix);
-            var exprTemplate = firstExpr.Expression.RegExOperator ? RegExExprTemplate : SimpleExprTemplate;
-            var expressionString1 = string.Format(exprTemplate, firstExpr.Expression.DataType, bldXml1,
+            var exprTemplate1 = firstExpr.Expression.RegExOperator ? RegExExprTemplate : SimpleExprTemplate;
+            var expressionString1 = string.Format(exprTemplate1, firstExpr.Expression.DataType, bldXml1,
                 firstExpr.Expression.Operator, firstExpr.Expression.Value);
             // The expressions are appended after parsing into the empty Expression elements,
             // because their content is built from separate templates.

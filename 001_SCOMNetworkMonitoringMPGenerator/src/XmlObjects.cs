@@ -251,7 +251,7 @@ namespace SCOM.NetworkMonitoring.MPGenerator
                     NewCustomComponent = true;
                     ExistingDependency.Add(Type, false);
                 }
-                CustomComponent = ComponentType.Contains(Type) ? false : true;
+                CustomComponent = !ComponentType.Contains(Type);
             }
             // Runs even when Type is missing, so OIDs defined under this node are registered
             // before the children that may reference them.
