@@ -224,63 +224,52 @@ namespace MPGenerationTool
             //Edit existing Rule/Monitor
             if (node.Type.Equals(NodeType.PerformanceRule) && node.ObjPointer != null)
             {
-                PerfRuleInfoPage tempPerfRulePage = new PerfRuleInfoPage(node, deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempPerfRulePage, tabIndex, node);
+                AddPagetoTab(new PerfRuleInfoPage(node, deviceIndex, componentIndex, tabIndex), tabIndex, node);
             }
             else if (node.Type.Equals(NodeType.TrapEventRule) && node.ObjPointer != null)
             {
-                TrapEventInfoPage tempTrapRulePage = new TrapEventInfoPage(node, deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempTrapRulePage, tabIndex, node);
+                AddPagetoTab(new TrapEventInfoPage(node, deviceIndex, componentIndex, tabIndex), tabIndex, node);
             }
             else if (node.Type.Equals(NodeType.TrapAlertRule) && node.ObjPointer != null)
             {
-                TrapAlertInfoPage tempTrapRulePage = new TrapAlertInfoPage(node, deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempTrapRulePage, tabIndex, node);
+                AddPagetoTab(new TrapAlertInfoPage(node, deviceIndex, componentIndex, tabIndex), tabIndex, node);
             }
             else if (node.Type.Equals(NodeType.UnitMonitor) && node.ObjPointer != null)
             {
-                UnitMonitorInfoPage tempUnitMonitorPage = new UnitMonitorInfoPage(node, deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempUnitMonitorPage, tabIndex, node);
+                AddPagetoTab(new UnitMonitorInfoPage(node, deviceIndex, componentIndex, tabIndex), tabIndex, node);
             }
 
             //Create new Rule/Monitor
             else if (node.Type.Equals(NodeType.PerformanceRule))
             {
-                PerfRuleInfoPage tempPerfRulePage = new PerfRuleInfoPage(deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempPerfRulePage, tabIndex, null);
+                AddPagetoTab(new PerfRuleInfoPage(deviceIndex, componentIndex, tabIndex), tabIndex, null);
             }
             else if (node.Type.Equals(NodeType.TrapEventRule))
             {
-                TrapEventInfoPage tempTrapRulePage = new TrapEventInfoPage(deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempTrapRulePage, tabIndex, null);
+                AddPagetoTab(new TrapEventInfoPage(deviceIndex, componentIndex, tabIndex), tabIndex, null);
             }
             else if (node.Type.Equals(NodeType.TrapAlertRule))
             {
-                TrapAlertInfoPage tempTrapRulePage = new TrapAlertInfoPage(deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempTrapRulePage, tabIndex, null);
+                AddPagetoTab(new TrapAlertInfoPage(deviceIndex, componentIndex, tabIndex), tabIndex, null);
             }
             else if (node.Type.Equals(NodeType.UnitMonitor))
             {
-                UnitMonitorInfoPage tempUnitMonitorPage = new UnitMonitorInfoPage(deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempUnitMonitorPage, tabIndex, null);
+                AddPagetoTab(new UnitMonitorInfoPage(deviceIndex, componentIndex, tabIndex), tabIndex, null);
             }
 
             //Device and Component
             else if (node.Type.Equals(NodeType.Device))
             {
-                DevicePage tempDevPage = new DevicePage(node, deviceIndex, tabIndex);
-                AddPagetoTab(tempDevPage, tabIndex, node);
+                AddPagetoTab(new DevicePage(node, deviceIndex, tabIndex), tabIndex, node);
             }
             else if (node.Type.Equals(NodeType.Component))
             {
-                ComponentInfoPage tempComponentPage = new ComponentInfoPage(node, deviceIndex, componentIndex, tabIndex);
-                AddPagetoTab(tempComponentPage, tabIndex, node);
+                AddPagetoTab(new ComponentInfoPage(node, deviceIndex, componentIndex, tabIndex), tabIndex, node);
             }
             else
             {
                 //Devices node and all other nodes
-                DevicesInfo tempDefDevPage = new DevicesInfo(node, tabIndex);
-                AddPagetoTab(tempDefDevPage, tabIndex, node);
+                AddPagetoTab(new DevicesInfo(node, tabIndex), tabIndex, node);
             }
         }
 
